@@ -169,9 +169,9 @@ namespace Paqueteria
             dgDatosHousesQR.CurrentRow.Cells[1].Value = txtNroHouseQR.Text;
             dgDatosHousesQR.CurrentRow.Cells[2].Value = numCantBultosQR.Value;
             dgDatosHousesQR.CurrentRow.Cells[3].Value = dec;
-            // This branch tests for null, while rows added on a count change hold "", so the key
-            // is not set here for those rows.
-            if (dgDatosHousesQR.CurrentRow.Cells[4].Value == null) dgDatosHousesQR.CurrentRow.Cells[4].Value = txtNroHouseQR.Text;
+            // The key is set the first time a house is saved: it is null in the first row and ""
+            // in the rows added on a count change.
+            if (Convert.ToString(dgDatosHousesQR.CurrentRow.Cells[4].Value) == "") dgDatosHousesQR.CurrentRow.Cells[4].Value = txtNroHouseQR.Text;
 
             GenerarTextoQR();
 
@@ -203,13 +203,17 @@ namespace Paqueteria
         }
         private void chkDiferenciarCodigo_CheckedChanged(object sender, EventArgs e)
         {
-            labAerovaraderoEtiqueta.Visible = labAerovaradero.Visible = chkDiferenciarCodigo.Checked;
+            labGarravikEtiqueta.Visible = labGarravik.Visible = chkDiferenciarCodigo.Checked;
         }
 
         void LimpiarDatosQR()
         {
             labTextoQR.Text = "";
+            // The count goes back to 1 without its handler, which would take the houses of the
+            // rows it drops out of the manifest; the grid is rebuilt just below.
+            numCantHouses.ValueChanged -= numCantHouses_ValueChanged;
             numCantHouses.Value = 1;
+            numCantHouses.ValueChanged += numCantHouses_ValueChanged;
             dgDatosHousesQR.Rows.Clear();
             Current_QR = Default_QR;
 

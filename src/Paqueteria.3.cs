@@ -34,8 +34,7 @@ namespace Paqueteria
                     return;
                 }
 
-                appExcel = (Microsoft.Office.Interop.Excel.Application)
-                                  Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid("00024500-0000-0000-C000-000000000046")));
+                appExcel = new Microsoft.Office.Interop.Excel.Application();
                 Workbook book = appExcel.Workbooks.Open(vPlantilla);
                 dynamic Hoja = book.Sheets[1];
                 Hoja.Cells[13, 2] = txtNroGuiaEtiqueta.Text;
@@ -62,7 +61,7 @@ namespace Paqueteria
                     Hoja.Cells[9, 5] = vConsignatario;
 
                 // Pasting an image into Excel goes through the clipboard, so the user's current
-                // clipboard content is kept here and put back once the paste is done.
+                // clipboard content, if any, is kept here and put back once the paste is done.
                 IDataObject vClipboard = Clipboard.GetDataObject();
                 Clipboard.SetDataObject(imgCodigoQREtiqueta.Image);
                 // Selecting the cell sets the anchor, so the pasted QR image lands with its
@@ -72,7 +71,7 @@ namespace Paqueteria
                 // The clipboard has to hold the QR image until this call; the restore below must
                 // come after it.
                 Hoja.Paste();
-                Clipboard.SetDataObject(vClipboard);
+                if (vClipboard != null) Clipboard.SetDataObject(vClipboard);
 
                 Cursor = Cursors.Default;
                 sFD.InitialDirectory = vDirDestino;
@@ -101,6 +100,7 @@ namespace Paqueteria
 
                     }
                     book.ExportAsFixedFormat(XlFixedFormatType.xlTypePDF, sFD.FileName, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing);
+                    vEtiquetaGenerada = true;
                     // Closing with false discards all edits, so the template file on disk stays
                     // blank.
                     book.Close(false, Type.Missing, Type.Missing);
@@ -473,8 +473,7 @@ namespace Paqueteria
                     return;
                 }
 
-                appExcel = (Microsoft.Office.Interop.Excel.Application)
-                                  Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid("00024500-0000-0000-C000-000000000046")));
+                appExcel = new Microsoft.Office.Interop.Excel.Application();
                 Workbook book = appExcel.Workbooks.Open(vPlantilla);
                 dynamic Hoja = book.Sheets[1];
                 Hoja.Cells[1, 2] = txtAgenteTransitario.Text;

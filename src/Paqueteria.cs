@@ -22,6 +22,11 @@ namespace Paqueteria
         string lastLink = "";
 
         public string vPATH = "";
+        // The four settings of Config.xml, edited by Forma_Config.
+        public static string vAgenteTransitario = "";
+        public static string vPais = "";
+        public static string vConsignatario = "";
+        public static string vDirDestino = "";
         public bool vManifiestoModificado = false;
         public bool vNuevoCliente = true;
         public bool vEtiquetaGenerada = false;
