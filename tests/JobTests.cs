@@ -77,12 +77,7 @@ namespace PaqueteriaTests
         {
             using (Ui ui = Ui.Fresh())
             {
-                ui.Entry();
-                ui.Click("btnConformarEtiqueta");
-                Assert.Equal("H1", ui.Box("txtNroHouseQR").Text);
-                ui.Click("btnActualizaGridQR");
-                ui.C<NumericUpDown>("numCantHouses").Value = 2;
-                ui.Row(1);
+                ui.Houses(2);
                 ui.House("H2", 3, 4);
                 string text = ui.C<Label>("labTextoQR").Text;
                 Assert.Equal("123-4567890/85010112345/2/H1/2/2.50/H2/3/4", text);
@@ -127,11 +122,7 @@ namespace PaqueteriaTests
         {
             using (Ui ui = Ui.Fresh())
             {
-                ui.Entry();
-                ui.Click("btnConformarEtiqueta");
-                ui.Click("btnActualizaGridQR");
-                ui.C<NumericUpDown>("numCantHouses").Value = 2;
-                ui.Row(1);
+                ui.Houses(2);
                 ui.House("H2", 3, 4);
                 ui.Row(1);
                 ui.House("H2", 3, 5);

@@ -51,11 +51,7 @@ namespace PaqueteriaTests
         {
             using (Ui ui = Ui.Fresh())
             {
-                ui.Entry();
-                ui.Click("btnConformarEtiqueta");
-                ui.Click("btnActualizaGridQR");
-                ui.C<NumericUpDown>("numCantHouses").Value = 3;
-                ui.Row(1);
+                ui.Houses(3);
                 ui.Expect("OK", "OK");
                 ui.House("H1", 1, 1);
                 ui.House("H2", 1, 1);

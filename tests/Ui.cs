@@ -183,6 +183,17 @@ namespace PaqueteriaTests
             Click("btnValidarDatosEntrada");
         }
 
+        /// <summary>A complete entry, then the QR data tab with its first house saved, the count of
+        /// houses set and the second row selected.</summary>
+        public void Houses(int count)
+        {
+            Entry();
+            Click("btnConformarEtiqueta");
+            Click("btnActualizaGridQR");
+            C<NumericUpDown>("numCantHouses").Value = count;
+            Row(1);
+        }
+
         /// <summary>Saves the house in the QR boxes to the houses grid.</summary>
         public void House(string number, decimal packages, decimal weight)
         {
@@ -242,6 +253,7 @@ namespace PaqueteriaTests
         {
             timer.Dispose();
             Form?.Dispose();
+            Directory.Delete(Dir, true);
         }
     }
 }
