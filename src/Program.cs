@@ -9,7 +9,6 @@ namespace Paqueteria
         static void Main()
         {
             Application.EnableVisualStyles();
-            Application.SetCompatibleTextRenderingDefault(false);
             Application.Run(new Paqueteria());
         }
     }
