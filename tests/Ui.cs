@@ -106,12 +106,6 @@ namespace PaqueteriaTests
 
         public T C<T>(string field) => Get<T>(Form, field);
         public TextBox Box(string field) => C<TextBox>(field);
-        public bool Flag(string field) => C<bool>(field);
-
-        public object Call(string method, params object[] args)
-        {
-            return typeof(App).GetMethod(method, Any).Invoke(Form, args);
-        }
 
         /// <summary>A click on a button or a link.</summary>
         public void Click(string field)
