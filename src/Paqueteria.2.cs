@@ -24,10 +24,10 @@ namespace Paqueteria
             labTextoQR.Text = String.Format("{0}/{1}/{2}", txtNroGuia.Text, txtIdentid.Text, numCantHouses.Value);
 
             // Each house adds three fields in grid order: house number (cell 1), packages (cell 2)
-            // and weight (cell 3).
+            // and weight (cell 3); a house never saved adds them empty.
             for (int i = 0; i < dgDatosHousesQR.RowCount; i++)
             {
-                labTextoQR.Text += string.Format("/{0}/{1}/{2}", dgDatosHousesQR.Rows[i].Cells[1].Value == null ? "" : dgDatosHousesQR.Rows[i].Cells[1].Value.ToString(), dgDatosHousesQR.Rows[i].Cells[2].Value.ToString(), dgDatosHousesQR.Rows[i].Cells[3].Value.ToString());
+                labTextoQR.Text += string.Format("/{0}/{1}/{2}", dgDatosHousesQR.Rows[i].Cells[1].Value == null ? "" : dgDatosHousesQR.Rows[i].Cells[1].Value.ToString(), dgDatosHousesQR.Rows[i].Cells[2].Value, dgDatosHousesQR.Rows[i].Cells[3].Value);
                 // Generating the QR stays disabled while any house has no number or still has the
                 // weight "0".
                 if ((dgDatosHousesQR.Rows[i].Cells[1].Value == null) || (dgDatosHousesQR.Rows[i].Cells[3].Value.ToString() == "0"))

@@ -485,13 +485,15 @@ namespace Paqueteria
         /// </summary>
         private void RefrescarDatosHouse()
         {
-            // A house number that is null becomes an empty string. The count and weight columns
-            // have no such guard and throw on a null cell or on text that isn't a number.
+            gboxDatosHouse.Text = String.Format("[ Datos del House {0} ]", dgDatosHousesQR.CurrentRow.Cells[0].Value);
+            // A house never saved holds null cells and has nothing to load: the boxes keep what
+            // they hold. A house number that is null becomes an empty string. The count and
+            // weight columns throw on text that isn't a number.
+            if (dgDatosHousesQR.CurrentRow.Cells[2].Value == null) return;
             txtNroHouseQR.Text = dgDatosHousesQR.CurrentRow.Cells[1].Value == null ? "" : dgDatosHousesQR.CurrentRow.Cells[1].Value.ToString();
             // Convert.ToInt16 limits the package count to the Int16 range.
             numCantBultosQR.Value = Convert.ToInt16(dgDatosHousesQR.CurrentRow.Cells[2].Value.ToString());
             numPesoQR.Value = Convert.ToDecimal(dgDatosHousesQR.CurrentRow.Cells[3].Value.ToString());
-            gboxDatosHouse.Text = String.Format("[ Datos del House {0} ]", dgDatosHousesQR.CurrentRow.Cells[0].Value);
         }
 
         /// <summary>

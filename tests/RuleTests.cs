@@ -62,6 +62,22 @@ namespace PaqueteriaTests
             }
         }
 
+        [Fact]
+        public void RaisingTheHouseCountBeforeHouseOneIsSavedKeepsTheHouseBox()
+        {
+            using (Ui ui = Ui.Fresh())
+            {
+                ui.Entry();
+                ui.Click("btnConformarEtiqueta");
+                ui.C<NumericUpDown>("numCantHouses").Value = 2;
+                Assert.Equal("H1", ui.Box("txtNroHouseQR").Text);
+                ui.Click("btnActualizaGridQR");
+                ui.House("H2", 3, 4);
+                Assert.Equal("123-4567890/85010112345/2/H1/2/2.50/H2/3/4", ui.C<Label>("labTextoQR").Text);
+                Assert.Equal(2, ui.C<DataGridView>("dgManifiesto").RowCount);
+            }
+        }
+
         [Theory]
         [InlineData("Yes", 1)]
         [InlineData("No", 0)]
