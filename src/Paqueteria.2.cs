@@ -48,17 +48,24 @@ namespace Paqueteria
             // each pass removes the current row.
             if(acum > numCantHouses.Value)
             {
-                txtCantHouseManifiesto.Text = numCantHouses.Value.ToString();
                 dgDatosHousesQR.CurrentCell = dgDatosHousesQR.Rows[acum - 1].Cells[0];
                 string vNroHouse;
                 while (acum > numCantHouses.Value)
                 {
                     // Cell 4 holds the house number under which the row was first put into the
                     // manifest. An empty string means the row never reached the manifest, so there
-                    // is no manifest row to remove.
+                    // is no manifest row to remove. A removed row's weight, packages and house
+                    // come off the manifest totals.
                     vNroHouse = (string)dgDatosHousesQR.CurrentRow.Cells[4].Value;
                     if(vNroHouse != "")
-                        dgManifiesto.Rows.Remove(dgManifiesto.Rows[IndiceNroHouse(vNroHouse)]);
+                    {
+                        DataGridViewRow vFila = dgManifiesto.Rows[IndiceNroHouse(vNroHouse)];
+                        txtPesoManifiesto.Text = (Convert.ToDouble(txtPesoManifiesto.Text) - Convert.ToDouble(vFila.Cells[2].Value.ToString())).ToString();
+                        txtBultosManifiesto.Text = (Convert.ToDouble(txtBultosManifiesto.Text) - Convert.ToDouble(vFila.Cells[3].Value.ToString())).ToString();
+                        txtCantHouseManifiesto.Text = (Convert.ToInt16(txtCantHouseManifiesto.Text) - 1).ToString();
+                        dgManifiesto.Rows.Remove(vFila);
+                        vManifiestoModificado = true;
+                    }
                     dgDatosHousesQR.Rows.Remove(dgDatosHousesQR.CurrentRow);
                     acum--;
                 }
@@ -126,8 +133,8 @@ namespace Paqueteria
             dgDatosHousesQR.CurrentRow.Cells[2].Value = numCantBultosQR.Value;
             dgDatosHousesQR.CurrentRow.Cells[3].Value = dec;
             // The manifest key is set only the first time, so later edits find the same manifest
-            // row even after the house number changes.
-            if(dgDatosHousesQR.CurrentRow.Cells[4].Value.ToString() == "") dgDatosHousesQR.CurrentRow.Cells[4].Value = txtNroHouseQR.Text;
+            // row even after the house number changes. It is null in the first row.
+            if(Convert.ToString(dgDatosHousesQR.CurrentRow.Cells[4].Value) == "") dgDatosHousesQR.CurrentRow.Cells[4].Value = txtNroHouseQR.Text;
 
             GenerarTextoQR();
 
@@ -285,9 +292,10 @@ namespace Paqueteria
         {
             imgCodigoQREtiqueta.Image = imgCodigoQR.Image;
             // Splits the waybill number into groups for the label, as 3 chars, then chars 4..7,
-            // then the rest after index 8 (skipping the dash). The text must be at least 8
-            // characters long.
-            txtNroGuiaEtiqueta.Text = txtNroGuia.Text.Substring(0, 3) + " " + txtNroGuia.Text.Substring(4, 4) + " " + txtNroGuia.Text.Substring(8);
+            // then the rest after index 8 (skipping the dash). A shorter number is padded with
+            // blanks to 8 characters first.
+            string vGuia = txtNroGuia.Text.PadRight(8);
+            txtNroGuiaEtiqueta.Text = vGuia.Substring(0, 3) + " " + vGuia.Substring(4, 4) + " " + vGuia.Substring(8);
             tabNavEtiqueta.PageVisible = true;
             tabEtiqueta.SelectedPage = tabNavEtiqueta;
         }
@@ -441,19 +449,19 @@ namespace Paqueteria
             int vBultosTotal = 0;
             int vPersonasCount = 0;
             int vHousesCount = 0;
+            XmlReader xmlFile = null;
 
             try
             {
                 dgManifiesto.Rows.Clear();
 
                 // Reads from the working directory, while saving writes under vPATH.
-                XmlReader xmlFile = XmlReader.Create("Manifiesto.xml", null);
+                xmlFile = XmlReader.Create("Manifiesto.xml", null);
                 if (xmlFile != null)
                 {
                     bool vContinuarLeyendo = true;
                     // Tracks the name of the last element opened and handles its text node. An
-                    // empty element has no text node, so its variable keeps the value from the
-                    // previous house.
+                    // empty element has no text node, so each house starts with empty fields.
                     xmlFile.MoveToContent();
                     do
                     {
@@ -462,6 +470,12 @@ namespace Paqueteria
                             case XmlNodeType.Element:
                                 if (xmlFile.Name != "MANIFIESTO")
                                     vElemento = xmlFile.Name;
+                                if (vElemento == "HOUSE")
+                                    vNroHouse = vNaturaleza = vPeso = vBultos = vRemitente = vPasaporte = vDestinatario = vCarnetIdentidad = vTelefono = vDireccion = vIdentificacion = vUnidadDestino = "";
+                                // An empty UNIDAD_DESTINO is read as an empty text, so its house
+                                // is still added.
+                                if (vElemento == "UNIDAD_DESTINO" && xmlFile.IsEmptyElement)
+                                    goto case XmlNodeType.Text;
                                 break;
                             case XmlNodeType.Text:
                                 switch (vElemento)
@@ -552,6 +566,7 @@ namespace Paqueteria
             }
             catch (Exception)
             {
+                if (xmlFile != null) xmlFile.Close();
             }
         }
 
@@ -639,14 +654,13 @@ namespace Paqueteria
                 }
             }
 
-            // The label button is enabled before drawing, so it stays enabled even if drawing
-            // fails.
-            btnMostrarEtiqueta.Enabled = true;
+            // The label button is enabled only once the QR for this text is drawn.
             try
             {
                 BarcodeDraw barcode = BarcodeDrawFactory.CodeQr;
                 Current_QR = barcode.Draw(labTextoQR.Text, 0, 5);
                 ActualizarImagenQR();
+                btnMostrarEtiqueta.Enabled = true;
             }
             catch
             {

@@ -121,9 +121,11 @@ namespace Paqueteria
             {
                 Cursor = Cursors.Default;
                 // appExcel stays null if the failure came before Excel started, such as a failed
-                // COM creation.
+                // COM creation. Without alerts Excel quits without asking to save the filled
+                // template.
                 if (appExcel != null)
                 {
+                    appExcel.DisplayAlerts = false;
                     appExcel.Application.Quit();
                     appExcel.Quit();
                 }
@@ -379,10 +381,11 @@ namespace Paqueteria
         private void CargarConfigXML()
         {
             string vBuscando = string.Empty;
+            XmlReader oReader = null;
 
             try
             {
-                XmlReader oReader = XmlReader.Create(Application.StartupPath + "\\Config.xml");
+                oReader = XmlReader.Create(Application.StartupPath + "\\Config.xml");
 
                 oReader.MoveToContent();
                 do
@@ -416,6 +419,7 @@ namespace Paqueteria
             }
             catch
             {
+                if (oReader != null) oReader.Close();
             }
             // Only three settings get defaults. DIR_SALIDA has none, so an empty output folder
             // still makes ActualizarConfig prompt at startup.
@@ -507,7 +511,8 @@ namespace Paqueteria
                 // Slashes in the date are replaced with hyphens because "/" cannot appear in a
                 // file name.
                 sFD.FileName = "Manifiesto " + FechaManifiesto.Text.Replace('/', '-');
-                if (sFD.ShowDialog() == DialogResult.OK)
+                DialogResult vRespuesta = sFD.ShowDialog();
+                if (vRespuesta == DialogResult.OK)
                 {
                     // For the manifest the PDF is exported before the optional .xls copy, the
                     // reverse of the label order.
@@ -535,7 +540,9 @@ namespace Paqueteria
                 appExcel.Quit();
 
                 // After a manifest run the navigation links are greyed out and the saved working
-                // manifest is deleted, so the next session starts empty.
+                // manifest is deleted, so the next session starts empty. A cancelled save dialog
+                // leaves them as they are.
+                if (vRespuesta != DialogResult.OK) return;
                 MarcoNavegacion.SelectedPage = navPageAcercaDe;
                 DeshabilitarEnlace(lnkEtiqueta, Color.Transparent, Color.Gray);
                 DeshabilitarEnlace(lnkFactura, Color.Transparent, Color.Gray);
@@ -547,8 +554,12 @@ namespace Paqueteria
             catch (Exception x)
             {
                 Cursor = Cursors.Default;
+                // Without alerts Excel quits without asking to save the filled template.
                 if (appExcel != null)
+                {
+                    appExcel.DisplayAlerts = false;
                     appExcel.Application.Quit();
+                }
                 MessageBox.Show(x.Message, "Error", MessageBoxButtons.OKCancel, MessageBoxIcon.Hand);
             }
         }

@@ -41,8 +41,9 @@ namespace Paqueteria
                     // Grid row i goes to sheet row 22 + i. For example, i = 0 writes row 22 and i
                     // = 1 writes row 23.
                     hoja_trabajo.Cells[i + 22, 2] = dgDatosFactura.Rows[i].Cells[0].Value;
-                    // The second grid cell goes two sheet rows below the first, in column 2.
-                    hoja_trabajo.Cells[i + 24, 2] = dgDatosFactura.Rows[i].Cells[1].Value;
+                    // The second grid cells go in column 2 below the rows, after one blank row, so
+                    // with one row it lands in sheet row 24.
+                    hoja_trabajo.Cells[i + dgDatosFactura.RowCount + 23, 2] = dgDatosFactura.Rows[i].Cells[1].Value;
                     hoja_trabajo.Cells[i + 22, 3] = dgDatosFactura.Rows[i].Cells[2].Value;
                     hoja_trabajo.Cells[i + 22, 4] = dgDatosFactura.Rows[i].Cells[3].Value;
                     hoja_trabajo.Cells[i + 22, 5] = dgDatosFactura.Rows[i].Cells[4].Value;
@@ -90,9 +91,13 @@ namespace Paqueteria
             catch (Exception err)
             {
                 Cursor = Cursors.Default;
-                // Excel may not have started if the failure came before its creation.
+                // Excel may not have started if the failure came before its creation. Without
+                // alerts it quits without asking to save the filled template.
                 if (myAplication != null)
+                {
+                    myAplication.DisplayAlerts = false;
                     myAplication.Application.Quit();
+                }
                 MessageBox.Show(err.Message, "Error", MessageBoxButtons.OKCancel, MessageBoxIcon.Error);
             }
         }

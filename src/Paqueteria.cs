@@ -304,9 +304,10 @@ namespace Paqueteria
             txtGuiaHouseFactura.Text = txtNroGuia.Text;
             txtNroHouseFactura.Text = txtNroHouse.Text;
 
-            // The grid is rebuilt with just the current house, while the running total below keeps
-            // what was there before.
-            dgDatosFactura.Rows.Clear();
+            // The grid keeps the rows of the client's earlier houses; the row that an earlier visit
+            // added for the current house is replaced.
+            if (vFacturaGenerada) dgDatosFactura.Rows.RemoveAt(dgDatosFactura.RowCount - 1);
+            vFacturaGenerada = true;
             // The row amount is the unit amount times the package count. For example, 25.00 for
             // each of 3 packages gives 75.00.
             dgDatosFactura.Rows.Add(new object[]{txtContenido.Text,
@@ -318,7 +319,9 @@ namespace Paqueteria
                                                  numImporte.Value,
                                                  numImporte.Value*numCantBultos.Value});
 
-            double n = (Convert.ToDouble(txtImporteTotalFactura.Text) + (double)(numImporte.Value * numCantBultos.Value));
+            // The total is the sum of the rows' amounts.
+            double n = 0;
+            for (int i = 0; i < dgDatosFactura.RowCount; i++) n += Convert.ToDouble(dgDatosFactura.Rows[i].Cells[7].Value);
             txtImporteTotalFactura.Text = n.ToString();
 
             MarcoNavegacion.SelectedPage = navPageFactura;
@@ -354,6 +357,7 @@ namespace Paqueteria
 
                 LimpiarDatosQR();
                 vEtiquetaGenerada = false;
+                vFacturaGenerada = false;
                 txtNroHouse.Text = "";
 
                 txtDestinatario.Text = "";

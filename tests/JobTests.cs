@@ -104,6 +104,8 @@ namespace PaqueteriaTests
                 ui.Entry();
                 ui.Label();
                 ui.Click("btnConformarFactura");
+                ui.Click("lnkAcercaDe");
+                ui.Click("lnkFactura");
                 Assert.Equal("Maria Lopez", ui.Box("txtClienteFactura").Text);
                 Assert.Equal("50", ui.Box("txtImporteTotalFactura").Text);
                 ui.C<CheckBox>("cboxCopiaFactura").Checked = true;
@@ -125,7 +127,13 @@ namespace PaqueteriaTests
                 ui.Houses(2);
                 ui.House("H2", 3, 4);
                 ui.Row(1);
+                ui.Box("txtTelefDestinatario").Text = "";
+                ui.C<ComboBox>("cmbDestinoFinal").SelectedIndex = -1;
                 ui.House("H2", 3, 5);
+                ui.C<NumericUpDown>("numCantHouses").Value = 3;
+                ui.Row(2);
+                ui.House("H3", 1, 1);
+                ui.C<NumericUpDown>("numCantHouses").Value = 2;
                 ui.Click("btnLimpiarDatosQR");
                 DataGridView grid = ui.C<DataGridView>("dgManifiesto");
                 Assert.Equal(2, grid.RowCount);
@@ -140,18 +148,22 @@ namespace PaqueteriaTests
                 grid = ui.C<DataGridView>("dgManifiesto");
                 Assert.Equal("H2", grid.Rows[1].Cells[0].Value);
                 Assert.Equal("5", grid.Rows[1].Cells[2].Value);
+                Assert.Equal(new object[] { "", "" }, new[] { grid.Rows[1].Cells[8].Value, grid.Rows[1].Cells[11].Value });
                 Assert.False(ui.Box("txtNroGuia").Enabled);
                 Assert.Equal("1", ui.Box("txtTotalPersonasManifiesto").Text);
                 ui.Click("lnkDescargaApp");
                 ui.Click("lnkManifiesto");
                 ui.Expect("OK");
                 ui.Click("btnGenerarManifiesto");
+                Assert.Equal("Total de Sacas es obligatorio.", ui.Messages.Last());
                 ui.Type("txtTotalSacas", "2");
+                ui.Expect("Cancel");
+                ui.Click("btnGenerarManifiesto");
+                Assert.True(File.Exists(Path.Combine(ui.Dir, "Manifiesto.xml")));
                 string pdf = ui.Export("btnGenerarManifiesto", "Manifiesto " + DateTime.Today.ToString("dd-MM-yyyy") + ".pdf");
                 Assert.Contains("5 | | 123-4567890 | | | 1", pdf);
                 Assert.Contains("7 | H1 | Textil | 2.50 | 2 | Maria Lopez | P100 | Juan Perez", pdf);
                 Assert.Contains("8 | H2 | Textil | 5 | 3 |", pdf);
-                Assert.Equal("Total de Sacas es obligatorio.", ui.Messages.Last());
                 Assert.False(File.Exists(Path.Combine(ui.Dir, "Manifiesto.xml")));
             }
         }
@@ -177,7 +189,18 @@ namespace PaqueteriaTests
                 ui.Label("H2");
                 ui.Click("btnConformarFactura");
                 Assert.Equal("100", ui.Box("txtImporteTotalFactura").Text);
+                Assert.Equal(2, ui.C<DataGridView>("dgDatosFactura").RowCount);
                 Assert.Equal(2, ui.C<DataGridView>("dgManifiesto").RowCount);
+                ui.Click("lnkDescargaApp");
+                ui.Click("lnkManifiesto");
+                ui.Expect("Yes");
+                ui.Click("btnContinuarIntroDatos");
+                ui.Entry(house: "H3");
+                ui.Label("H3");
+                ui.Click("btnConformarFactura");
+                string pdf = ui.Export("btnGenerarFacturaPDF", "Factura H3.pdf");
+                Assert.Contains("24 | | Ropa | 2.5", pdf);
+                Assert.Equal(3, System.Text.RegularExpressions.Regex.Matches(pdf, @"\| Textil").Count);
             }
         }
 

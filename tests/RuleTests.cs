@@ -47,6 +47,20 @@ namespace PaqueteriaTests
         }
 
         [Fact]
+        public void AGuideNumberShorterThanEightCharactersIsPaddedOnTheLabel()
+        {
+            using (Ui ui = Ui.Fresh())
+            {
+                ui.Entry(guide: "123456");
+                ui.Click("btnConformarEtiqueta");
+                ui.Click("btnActualizaGridQR");
+                ui.Click("btnGenerarQR");
+                ui.Click("btnMostrarEtiqueta");
+                Assert.Equal("123 456  ", ui.Box("txtNroGuiaEtiqueta").Text);
+            }
+        }
+
+        [Fact]
         public void AHouseNumberAlreadyInTheGridIsRefused()
         {
             using (Ui ui = Ui.Fresh())
